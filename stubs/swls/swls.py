@@ -1,8 +1,4 @@
-"""Stand-in for the Software Lookup Service that SwlsClient calls: python3 swls.py PORT
-
-Answers GET /solutions/software with the items of catalog.json whose ProductNumber matches the
-query's, ignoring case, each filled in with the request's PID, ProductNumber, FriendlyName, LC and CC.
-"""
+"""Stand-in for the Software Lookup Service that SwlsClient calls: python3 swls.py PORT"""
 import json
 import os
 import sys
@@ -22,11 +18,11 @@ class Handler(BaseHTTPRequestHandler):
         number = query.get("ProductNumber", "")
         request = {"PID": query.get("pid"), "ProductNumber": number, "FriendlyName": query.get("FriendlyName"),
                    "LC": query.get("lc"), "CC": query.get("cc")}
+        # The catalog's items for the query's product number, ignoring case, with the request's fields.
         items = [dict(item, **request) for item in CATALOG if item["ProductNumber"].lower() == number.lower()]
         body = json.dumps(items).encode()
         self.send_response(200)
         self.send_header("Content-Type", "application/json")
-        self.send_header("Content-Length", str(len(body)))
         self.end_headers()
         self.wfile.write(body)
 

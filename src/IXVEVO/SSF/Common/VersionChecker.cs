@@ -33,8 +33,8 @@ namespace IXVEVO.SSF.Common
         }
 
         /// <summary>
-        /// The installer's packed form of a GUID: the first three groups reversed and each later
-        /// byte's two digits swapped, which is every byte of Guid.ToByteArray with its digits swapped.
+        /// The installer's packed GUID: each byte of Guid.ToByteArray, whose first three groups are
+        /// reversed, with its two digits swapped.
         /// </summary>
         private static string Pack(string guid)
         {
