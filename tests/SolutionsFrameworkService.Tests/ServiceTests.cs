@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Web.Script.Serialization;
 using IXVEVO.SSF.Common;
+using IXVEVO.SSF.Controllers.Pit;
 using Microsoft.Win32;
 using SolutionsFrameworkService.Models;
 using Xunit;
@@ -66,6 +67,24 @@ namespace SolutionsFrameworkService.Tests
                 Assert.Equal(
                     new[] { "1 out of date 1.5", "2 current 3.1", "3 not installed ", "4 current 5.0" },
                     items.Select(i => i.SoftwareId + " " + i.Status + " " + i.OldVersion).OrderBy(s => s));
+            }
+            finally
+            {
+                lookup.Kill();
+                lookup.WaitForExit();
+            }
+        }
+
+        [Fact]
+        public void CheckerWithoutCallbackSetsEachStatus()
+        {
+            var lookup = StartLookup();
+            try
+            {
+                var software = new SoftwareChecker("http://localhost:8193")
+                    .GetSoftware(new PitArgs { ProductNumber = "ZX100", FriendlyName = "Office Printer" });
+
+                Assert.Equal(4, software.Count(i => i.Status != null));
             }
             finally
             {

@@ -15,12 +15,11 @@ namespace IXVEVO.SSF.Controllers.Pit
         private readonly Action<int, DateTime, object> _callback;
 
         /// <summary>
-        /// Without a callback _callback stays null, so GetSoftware with this constructor throws at
-        /// the 50 report.
+        /// Without a callback, progress reports are a no-op.
         /// </summary>
         public SoftwareChecker(string swlsEnvironmentUri)
+            : this(swlsEnvironmentUri, null)
         {
-            _swlsEnvironmentUri = swlsEnvironmentUri;
         }
 
         public SoftwareChecker(string swlsEnvironmentUri, Action<int, DateTime, object> callback)
