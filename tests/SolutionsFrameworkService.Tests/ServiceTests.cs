@@ -22,6 +22,7 @@ namespace SolutionsFrameworkService.Tests
     public class ServiceTests
     {
         private const string Service = "http://localhost:8192/";
+        private const string Lookup = "http://localhost:8193";
         private const string Installer = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\";
         private const string Harvested = @"SOFTWARE\Fusion\Office Printer\";
 
@@ -58,8 +59,7 @@ namespace SolutionsFrameworkService.Tests
         [Fact]
         public void ScanReportsEachItemsStatusFromTheRegistry()
         {
-            var lookup = StartLookup();
-            try
+            WithLookup(() =>
             {
                 var items = new JavaScriptSerializer().ConvertToType<List<SwlsObject>>(
                     Scan("ProductNumber=zx100&FriendlyName=Office+Printer&LC=en&CC=us")["Result"]);
@@ -67,30 +67,19 @@ namespace SolutionsFrameworkService.Tests
                 Assert.Equal(
                     new[] { "1 out of date 1.5", "2 current 3.1", "3 not installed ", "4 current 5.0" },
                     items.Select(i => i.SoftwareId + " " + i.Status + " " + i.OldVersion).OrderBy(s => s));
-            }
-            finally
-            {
-                lookup.Kill();
-                lookup.WaitForExit();
-            }
+            });
         }
 
         [Fact]
         public void CheckerWithoutCallbackSetsEachStatus()
         {
-            var lookup = StartLookup();
-            try
+            WithLookup(() =>
             {
-                var software = new SoftwareChecker("http://localhost:8193")
+                var software = new SoftwareChecker(Lookup)
                     .GetSoftware(new PitArgs { ProductNumber = "ZX100", FriendlyName = "Office Printer" });
 
                 Assert.Equal(4, software.Count(i => i.Status != null));
-            }
-            finally
-            {
-                lookup.Kill();
-                lookup.WaitForExit();
-            }
+            });
         }
 
         [Fact]
@@ -109,14 +98,22 @@ namespace SolutionsFrameworkService.Tests
         }
 
         /// <summary>
-        /// Starts the lookup stand-in on the port of App.config and waits until it listens.
+        /// Runs the test while the lookup stand-in listens at the address of App.config.
         /// </summary>
-        private static Process StartLookup()
+        private static void WithLookup(Action test)
         {
             var script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/swls/swls.py");
-            var lookup = Process.Start(new ProcessStartInfo("python3", script + " 8193") { UseShellExecute = false, RedirectStandardOutput = true });
-            lookup.StandardOutput.ReadLine();
-            return lookup;
+            var lookup = Process.Start(new ProcessStartInfo("python3", script + " " + new Uri(Lookup).Port) { UseShellExecute = false, RedirectStandardOutput = true });
+            try
+            {
+                lookup.StandardOutput.ReadLine();
+                test();
+            }
+            finally
+            {
+                lookup.Kill();
+                lookup.WaitForExit();
+            }
         }
 
         /// <summary>
