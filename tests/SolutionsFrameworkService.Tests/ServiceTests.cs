@@ -24,7 +24,7 @@ namespace SolutionsFrameworkService.Tests
         private const string Service = "http://localhost:8192/";
         private const string Lookup = "http://localhost:8193";
         private const string Installer = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\";
-        private const string Harvested = @"SOFTWARE\Fusion\Office Printer\";
+        private const string Harvested = @"SOFTWARE\Fusion\Office & Printer\";
 
         static ServiceTests()
         {
@@ -62,7 +62,7 @@ namespace SolutionsFrameworkService.Tests
             WithLookup(() =>
             {
                 var items = new JavaScriptSerializer().ConvertToType<List<SwlsObject>>(
-                    Scan("ProductNumber=zx100&FriendlyName=Office+Printer&LC=en&CC=us")["Result"]);
+                    Scan("ProductNumber=zx100&FriendlyName=Office+%26+Printer&LC=en&CC=us")["Result"]);
 
                 Assert.Equal(
                     new[] { "1 out of date 1.5", "2 current 3.1", "3 not installed ", "4 current 5.0" },

@@ -22,29 +22,32 @@ namespace IXVEVO.SSF.Controllers.Pit
 
         public List<SwlsObject> CallSoftwareLookupService(PitArgs swlsArgs)
         {
-            // Values are inserted unescaped, so spaces, ampersands or equals signs in a friendly
-            // name change the query. Null fields become empty values.
+            // Values are URL-encoded, so ampersands or equals signs stay in their field. Null fields
+            // become empty values.
             var args =
                 string.Format(
                     "?ProductNumber={0}&FriendlyName={1}&ClientName={2}&lc={3}&cc={4}&pid={5}&os={6}",
-                    swlsArgs.ProductNumber,
-                    swlsArgs.FriendlyName,
-                    swlsArgs.Client,
-                    swlsArgs.LC,
-                    swlsArgs.CC,
-                    swlsArgs.PID,
-                    swlsArgs.OS);
+                    WebUtility.UrlEncode(swlsArgs.ProductNumber),
+                    WebUtility.UrlEncode(swlsArgs.FriendlyName),
+                    WebUtility.UrlEncode(swlsArgs.Client),
+                    WebUtility.UrlEncode(swlsArgs.LC),
+                    WebUtility.UrlEncode(swlsArgs.CC),
+                    WebUtility.UrlEncode(swlsArgs.PID),
+                    WebUtility.UrlEncode(swlsArgs.OS));
             var swlsUri = string.Format("{0}/solutions/software{1}", _basePidsUri, args);
             var request = (HttpWebRequest)WebRequest.Create(swlsUri);
 
-            var responseStream = request.GetResponse().GetResponseStream();
-            // A null stream yields a null list, which the caller then enumerates.
-            if (responseStream == null)
-                return null;
+            string responseString;
+            using (var response = request.GetResponse())
+            {
+                var responseStream = response.GetResponseStream();
+                // A null stream yields a null list, which the caller then enumerates.
+                if (responseStream == null)
+                    return null;
 
-            var streamReader = new StreamReader(responseStream);
-            
-            string responseString = streamReader.ReadToEnd();
+                using (var streamReader = new StreamReader(responseStream))
+                    responseString = streamReader.ReadToEnd();
+            }
 
             var jsonSerializer = new JavaScriptSerializer();
 
