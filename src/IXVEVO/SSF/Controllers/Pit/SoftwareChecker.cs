@@ -69,7 +69,7 @@ namespace IXVEVO.SSF.Controllers.Pit
                 swlsObject.OldVersion = installerVersion ?? "";
             }
 
-            if (_callback != null) _callback(100, DateTime.UtcNow, software);
+            _callback(100, DateTime.UtcNow, software);
 
             return software;
         }
