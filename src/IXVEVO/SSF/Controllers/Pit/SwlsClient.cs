@@ -35,7 +35,7 @@ namespace IXVEVO.SSF.Controllers.Pit
                     WebUtility.UrlEncode(swlsArgs.PID),
                     WebUtility.UrlEncode(swlsArgs.OS));
             var swlsUri = string.Format("{0}/solutions/software{1}", _basePidsUri, args);
-            var request = (HttpWebRequest)WebRequest.Create(swlsUri);
+            var request = WebRequest.Create(swlsUri);
 
             string responseString;
             using (var response = request.GetResponse())
@@ -52,9 +52,7 @@ namespace IXVEVO.SSF.Controllers.Pit
             var jsonSerializer = new JavaScriptSerializer();
 
             // The JSON must be an array of objects; property names map onto SwlsObject members.
-            var result = jsonSerializer.Deserialize<List<SwlsObject>>(responseString);
-
-            return result;
+            return jsonSerializer.Deserialize<List<SwlsObject>>(responseString);
         }
     }
 }
