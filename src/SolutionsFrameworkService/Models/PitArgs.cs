@@ -11,11 +11,11 @@ namespace SolutionsFrameworkService.Models
         public string CC { get; set; }
         public string PID { get; set; }
         public string OS { get; set; }
-        public List<SwlsObject> SwslResult { get; set; }
+        public List<SwlsObject> SwlsResult { get; set; }
 
         /// <summary>
         /// Cache key joining every field with a leading dot; null fields become empty, so a null
-        /// and an empty field give the same key. SwslResult is not part of it.
+        /// and an empty field give the same key. SwlsResult is not part of it.
         /// </summary>
         public string GetKey()
         {
